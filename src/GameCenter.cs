@@ -34,6 +34,7 @@ public class GameCenter : MonoBehaviour
 		{
 			Debug.Log("Authenticated, checking achievements");
 			isAuthenticated = true;
+			Social.LoadAchievements(ProcessLoadedAchievements);
 		}
 		else
 			Debug.Log("Failed to authenticate");
