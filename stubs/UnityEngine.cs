@@ -376,14 +376,12 @@ namespace UnityEngine
 		public float r;
 		public float g;
 		public float b;
-		public float a;
 
 		public Color(float r, float g, float b)
 		{
 			this.r = r;
 			this.g = g;
 			this.b = b;
-			a = 1.0f;
 		}
 	}
 
