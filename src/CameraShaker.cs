@@ -5,6 +5,9 @@ public class CameraShaker : MonoBehaviour {
 
     private float duration = 0.75f;
     private float magnitude = 0.05f;
+    // The camera's place before the running shakes, taken by the first and put back by the last.
+    private Vector3 originalCamPos;
+    private int shakes;
     
     // Use this for initialization
     void Start () {
@@ -24,13 +27,17 @@ public class CameraShaker : MonoBehaviour {
         // Halts the shake and the colour fade together; position and background stay as the last
         // frame left them.
         StopAllCoroutines();
+        shakes = 0;
     }
 
     IEnumerator DoShaking()
     {
         float elapsed = 0.0f;
 
-        Vector3 originalCamPos = transform.position;
+        if (shakes++ == 0)
+        {
+            originalCamPos = transform.position;
+        }
 
         while (elapsed < duration)
         {
@@ -49,7 +56,10 @@ public class CameraShaker : MonoBehaviour {
 
             yield return null;
         }
-        transform.position = originalCamPos;
+        if (--shakes == 0)
+        {
+            transform.position = originalCamPos;
+        }
     }
     IEnumerator DoRed()
     {

@@ -214,10 +214,10 @@ public class CircleGreen : MonoBehaviour
 			if (col.OverlapPoint(pos2D))
 			{
 				Force = force;
-				// Explode is safe to repeat while held, since Circle.Exploded limits the penalty
-				// to once.
 				if(Force > 0.13){
 					Explode();
+					// Cleared so a later release or slide-off does not also Count after the penalty.
+					IsTouched = false;
 				}
 			}
 			

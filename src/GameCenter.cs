@@ -80,10 +80,13 @@ public class GameCenter : MonoBehaviour
             if (authenticationCount > 0)
             {
             	authenticationCount--;
-				Social.localUser.Authenticate(ProcessAuthentication);
-                // Authenticate may finish asynchronously, so this retry can run before sign-in is
-                // known; the count limits it to three attempts.
-                ShowLeaderboard();
+				// Sign-in may answer later, so the retry waits for its answer; the count limits it to
+				// three attempts.
+				Social.localUser.Authenticate(success =>
+				{
+					ProcessAuthentication(success);
+					ShowLeaderboard();
+				});
             }
 	        
 			else {

@@ -68,8 +68,10 @@ namespace GooglePlayGames
 {
 	public class PlayGamesPlatform : ISocialPlatform, ILocalUser
 	{
-		// Only a test sets this, to make every sign-in fail.
+		// Only a test sets these: RefuseSignIn makes every sign-in fail; HeldSignIns, when set, keeps
+		// each sign-in's callback until the test answers it, as the service answers later.
 		public static bool RefuseSignIn;
+		public static List<Action<bool>> HeldSignIns;
 
 		public static PlayGamesPlatform Instance { get; private set; }
 
@@ -82,7 +84,15 @@ namespace GooglePlayGames
 
 		public ILocalUser localUser => this;
 
-		public void Authenticate(Action<bool> callback) => callback(!RefuseSignIn);
+		public void Authenticate(Action<bool> callback)
+		{
+			if (HeldSignIns != null)
+			{
+				HeldSignIns.Add(callback);
+				return;
+			}
+			callback(!RefuseSignIn);
+		}
 
 		public void ReportScore(long score, string board, Action<bool> callback)
 		{

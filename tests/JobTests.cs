@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GooglePlayGames;
@@ -275,6 +276,19 @@ public class JobTests
 		finally
 		{
 			PlayGamesPlatform.RefuseSignIn = false;
+		}
+
+		PlayGamesPlatform.HeldSignIns = new List<Action<bool>>();
+		try
+		{
+			game = new Example(false);
+			Assert.DoesNotContain("Leaderboard", Output(() => Run("wait 0.02", "leaderboard")));
+			Assert.Equal(2, PlayGamesPlatform.HeldSignIns.Count);
+			Assert.Contains("Leaderboard", Output(() => PlayGamesPlatform.HeldSignIns.ToList().ForEach(signIn => signIn(true))));
+		}
+		finally
+		{
+			PlayGamesPlatform.HeldSignIns = null;
 		}
 	}
 }
