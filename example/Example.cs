@@ -177,6 +177,8 @@ public class Example
 		}
 		else if (command == "leaderboard" && numbers.Length == 0)
 		{
+			// The button is pressed on a shown screen: a frame has run, and GameCenter has started.
+			Frame(finger);
 			GameObject.Find("GameCenter").GetComponent<GameCenter>().ShowLeaderboard();
 		}
 		else

@@ -269,7 +269,7 @@ public class JobTests
 		try
 		{
 			game = new Example(false);
-			string output = Output(() => Run("wait 0.02", "leaderboard", "leaderboard"));
+			string output = Output(() => Run("leaderboard", "leaderboard"));
 			Assert.Equal(7, output.Split("Failed to authenticate").Length - 1);
 			Assert.DoesNotContain("Leaderboard", output);
 		}
