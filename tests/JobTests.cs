@@ -282,7 +282,7 @@ public class JobTests
 		try
 		{
 			game = new Example(false);
-			Assert.DoesNotContain("Leaderboard", Output(() => Run("wait 0.02", "leaderboard")));
+			Assert.DoesNotContain("Leaderboard", Output(() => Run("leaderboard")));
 			Assert.Equal(2, PlayGamesPlatform.HeldSignIns.Count);
 			Assert.Contains("Leaderboard", Output(() => PlayGamesPlatform.HeldSignIns.ToList().ForEach(signIn => signIn(true))));
 		}
