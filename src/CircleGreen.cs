@@ -154,22 +154,22 @@ public class CircleGreen : MonoBehaviour
 	
 	void Explode()
 	{
-		Circle END = GetComponent<Circle>();
+		Circle circle = GetComponent<Circle>();
 
 		// Panelty applies only once
-		if (!END.Exploded)
+		if (!circle.Exploded)
 		{
 			GameController.Score--;
-			CreateScoreLabel(END.ScoreLabel, -1, "Too Much");
-			END.Exploded = true;
+			CreateScoreLabel(circle.ScoreLabel, -1, "Too Much");
+			circle.Exploded = true;
 		}
 	}
 
 	void Count()
 	{
-		Circle END = GetComponent<Circle>();
-		END.PlayImplosion();
-		CreateScoreLabel(END.ScoreLabel, 1, string.Empty);
+		Circle circle = GetComponent<Circle>();
+		circle.PlayImplosion();
+		CreateScoreLabel(circle.ScoreLabel, 1, string.Empty);
 		GameController.Score ++;
 		// Destroying the whole object ends all circle scripts on it, so scoring happens once.
 		Destroy(gameObject);

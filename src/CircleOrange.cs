@@ -166,22 +166,22 @@ public class CircleOrange : MonoBehaviour
 	
 	void Explode()
 	{
-		Circle END = GetComponent<Circle>();
+		Circle circle = GetComponent<Circle>();
 		
 		// Panelty applies only once
-		if (!END.Exploded)
+		if (!circle.Exploded)
 		{
 			GameController.Score -= 2;
-			CreateScoreLabel(END.ScoreLabel, -2, message);
-			END.Exploded = true;
+			CreateScoreLabel(circle.ScoreLabel, -2, message);
+			circle.Exploded = true;
 		}
 	}
 
 	void Count()
 	{
-		Circle END = GetComponent<Circle>();
-		END.PlayImplosion();
-		CreateScoreLabel(END.ScoreLabel, 2, string.Empty);
+		Circle circle = GetComponent<Circle>();
+		circle.PlayImplosion();
+		CreateScoreLabel(circle.ScoreLabel, 2, string.Empty);
 		GameController.Score +=2;
 		Destroy(gameObject);
 	}

@@ -130,26 +130,26 @@ public class CircleRed : MonoBehaviour
 	
 	void Explode()
 	{
-		Circle END = GetComponent<Circle>();
+		Circle circle = GetComponent<Circle>();
 
 		// Panelty applies only once
-		if (!END.Exploded && !GameController.EndGame)
+		if (!circle.Exploded && !GameController.EndGame)
 		{
 			GameController.Score -= 3;
-			CreateScoreLabel(END.ScoreLabel, -3, "Wrong");
-			END.Exploded = true;
+			CreateScoreLabel(circle.ScoreLabel, -3, "Wrong");
+			circle.Exploded = true;
 		}
 	}
 
 	void Count()
 	{
-		Circle END = GetComponent<Circle>();
-		if (END.Exploded || GameController.EndGame)
+		Circle circle = GetComponent<Circle>();
+		if (circle.Exploded || GameController.EndGame)
 		{
 			return;
 		}
-		END.PlayImplosion();
-		CreateScoreLabel(END.ScoreLabel, 1, string.Empty);
+		circle.PlayImplosion();
+		CreateScoreLabel(circle.ScoreLabel, 1, string.Empty);
 		GameController.Score ++;
 		Destroy(gameObject);
 	}
