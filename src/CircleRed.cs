@@ -10,8 +10,8 @@ public class CircleRed : MonoBehaviour
 {
 	public bool IsTouched = false;
 	float Timer = 0.0f;
-	float Timer2 = 0.0f;
-	float Timer2TimeOut = 4.0f;
+	float DelayTimer = 0.0f;
+	float DelayTimeOut = 4.0f;
 	public float TimeOut = 4.0f;
 
 	void Start()
@@ -19,7 +19,7 @@ public class CircleRed : MonoBehaviour
 		gameObject.GetComponent<Renderer>().material = Resources.Load<Material>("MaterialBlack");
 		GetComponentInChildren<Timer>().SetMaterial(Resources.Load<Material>("MaterialBlackTime")); 
 		// Int overload: the delay is a whole 1, 2 or 3 seconds, never 4.
-		Timer2TimeOut = UnityEngine.Random.Range(1, 4);
+		DelayTimeOut = UnityEngine.Random.Range(1, 4);
 	}
 
 	// Update is called once per frame
@@ -30,10 +30,10 @@ public class CircleRed : MonoBehaviour
 			return;
 		}
 
-		Timer2 += Time.deltaTime;
+		DelayTimer += Time.deltaTime;
 		
 		// The visible countdown starts only after the random delay.
-		if (Timer2 > Timer2TimeOut)
+		if (DelayTimer > DelayTimeOut)
 		{
 			Timer += Time.deltaTime;
 		}
