@@ -168,17 +168,17 @@ public class CircleMulti : MonoBehaviour
 			case CircleType.Green:
 				// Cycle types map to other scripts: Green to CircleOrange, Yellow to CircleGreen,
 				// Black to CircleRed, matching the materials those scripts set in Start.
-				CircleOrange newOrange = gameObject.AddComponent<CircleOrange>() as CircleOrange;
+				CircleOrange newOrange = gameObject.AddComponent<CircleOrange>();
 				newOrange.IsTouched = true;
 				break;
 				
 			case CircleType.Yellow:
-				CircleGreen newGreen = gameObject.AddComponent<CircleGreen>() as CircleGreen;
+				CircleGreen newGreen = gameObject.AddComponent<CircleGreen>();
 				newGreen.IsTouched = true;
 				break;
 
 			case CircleType.Black:
-				CircleRed newRed = gameObject.AddComponent<CircleRed>() as CircleRed;
+				CircleRed newRed = gameObject.AddComponent<CircleRed>();
 				newRed.IsTouched = true;
 				break;
 		}
