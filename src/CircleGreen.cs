@@ -230,10 +230,6 @@ public class CircleGreen : MonoBehaviour
 	}
 	public void handleTouchEnded(float x, float y,  float force)
 	{
-		CircleCollider2D col = GetComponents<CircleCollider2D>().FirstOrDefault(circle => circle.isTrigger == false);
-		Vector3 pos = Camera.main.ScreenToWorldPoint(new Vector3(x, y, 0));
-		Vector2 pos2D = new Vector2(pos.x, pos.y);
-		
 		if (IsTouched)
 		{
 			IsTouched = false;
