@@ -60,11 +60,10 @@ public class GameCenter : MonoBehaviour
 	
 	public void SendHighScore(int highScore)
 	{
-		long score = highScore;
-		string leaderboardIds = "YOUR_LEADERBOARD_ID";
+		string leaderboardId = "YOUR_LEADERBOARD_ID";
 
 		// A null callback means the result of the score report is never checked.
-		Social.ReportScore(score, leaderboardIds, null);
+		Social.ReportScore(highScore, leaderboardId, null);
 	}
 
 	public void ShowLeaderboard()
