@@ -82,7 +82,7 @@ public class CameraShaker : MonoBehaviour {
         while (elapsed < duration * 0.5f)
         {
             elapsed += Time.deltaTime;
-            // Runs from 0.5 up to 1.5; line 96 then sets exact white.
+            // Runs from 0.5 up to 1.5; the line after the loop then sets exact white.
             float percentComplete = 0.5f + elapsed / (duration * 0.5f);
             camera.backgroundColor = new Color(1.0f, percentComplete, percentComplete);
             yield return null;
